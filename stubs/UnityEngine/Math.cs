@@ -50,11 +50,6 @@ namespace UnityEngine
             if (dist == 0f || (maxDistanceDelta >= 0f && dist <= maxDistanceDelta)) return target;
             return current + (target - current) / dist * maxDistanceDelta;
         }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00}, {2:0.00})", x, y, z);
-        }
     }
 
     public struct Quaternion

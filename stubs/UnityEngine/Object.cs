@@ -47,8 +47,8 @@ namespace UnityEngine
         /// </summary>
         public static void Destroy(Object obj)
         {
-            GameObject go = obj is Component c ? c.gameObject : obj as GameObject;
-            if (go != null && !go.dying)
+            var go = (GameObject)obj;
+            if (!go.dying)
             {
                 go.dying = true;
                 Player.destroyQueue.Add(go);

@@ -269,7 +269,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, Escape, A, D, Q, R, S, W, Z
+        Space, Escape, A, D, Q, R, S, W, Z
     }
 
     public static class Input
