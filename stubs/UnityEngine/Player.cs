@@ -98,14 +98,14 @@ namespace UnityEngine
         {
             string name = pendingScene;
             pendingScene = null;
-            foreach (var go in objects.Where(o => !o.Root.dontDestroy).ToList())
-            {
-                Remove(go);
-            }
             if (!scenes.ContainsKey(name))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
+            }
+            foreach (var go in objects.Where(o => !o.Root.dontDestroy).ToList())
+            {
+                Remove(go);
             }
             activeScene = name;
             Console.WriteLine("Scene: " + name);
@@ -130,7 +130,7 @@ namespace UnityEngine
 
         static bool Runs(MonoBehaviour behaviour)
         {
-            return behaviour.enabled && !behaviour.gameObject.dying && !behaviour.gameObject.destroyed && behaviour.gameObject.activeInHierarchy;
+            return behaviour.enabled && !behaviour.gameObject.dying && behaviour.gameObject.activeInHierarchy;
         }
 
         /// <summary>

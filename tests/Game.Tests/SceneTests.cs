@@ -93,12 +93,12 @@ public class SceneTests
     {
         Play.Game();
         GameObject prefab = Resources.LoadAll<GameObject>("Presets").Select(p => p.transform.Find("Chest")).First(c => c != null).gameObject;
-        GameObject chest;
-        do
+        GameObject chest = null;
+        for (int tries = 0; chest == null && tries < 100; tries++)
         {
             chest = Object.Instantiate(prefab);
             Player.Frame();
-        } while (chest == null);
+        }
         chest.transform.position = new Vector3(0f, 2f, 0f);
 
         Play.Aim(0f);
@@ -129,7 +129,7 @@ public class SceneTests
     public void EndHouseMovesTheGhostToTeleport()
     {
         Play.Game();
-        while (GhostBehaviour.i.transform.position.y < 15f) Play.JumpUp();
+        for (int jump = 0; jump < 4; jump++) Play.JumpUp();
         Play.Aim(0f);
         string output = Play.Run("press Space", "wait 3");
         Vector3 teleport = Play.Nearest("Teleport", GhostBehaviour.i.transform.position).transform.position;
