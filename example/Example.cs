@@ -192,7 +192,10 @@ public static class Example
         return names.Split('+').Select(name => Enum.Parse<KeyCode>(name, true)).ToArray();
     }
 
-    static void Serialize(object asset, string field, object value)
+    /// <summary>
+    /// Sets a serialized private field of an asset, as Unity does when it loads the asset.
+    /// </summary>
+    public static void Serialize(object asset, string field, object value)
     {
         asset.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(asset, value);
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using WanScore;
@@ -44,10 +43,9 @@ public class LeaderboardTests
     public void WrongVerificationIsRefused()
     {
         var config = ScriptableObject.CreateInstance<WanScoreConfig>();
-        foreach (var (field, value) in new[] { ("_url", Play.Url), ("gameId", "mystery"), ("secretKey", "wrong") })
-        {
-            typeof(WanScoreConfig).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(config, value);
-        }
+        Example.Serialize(config, "_url", Play.Url);
+        Example.Serialize(config, "gameId", "mystery");
+        Example.Serialize(config, "secretKey", "wrong");
         config.SetRandomUniqueID();
 
         string output = Play.Printed(() => Finish(config.SubmitScoreCoroutine(999999, "")));
