@@ -57,9 +57,8 @@ public class ReplayPlayer : MonoBehaviour
         }
         else
         {
-            // If the reach time has passed, the divisor is zero or negative and the step size is
-            // not meaningful; the loop below then advances past it.
-            transform.position = Vector3.MoveTowards(transform.position, replayData.CurrentTarget, dist / (replayData.TargetReachTime - Time.time) * Time.deltaTime);
+            // Once the reach time is less than a frame away or already past, it arrives this frame.
+            transform.position = Vector3.MoveTowards(transform.position, replayData.CurrentTarget, dist / Mathf.Max(replayData.TargetReachTime - Time.time, Time.deltaTime) * Time.deltaTime);
         }
 
         animator.Animation = dist > 0.1f ? move : idle;

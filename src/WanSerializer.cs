@@ -92,8 +92,7 @@ public class WanSerializer
         // name.
         if (writeMode || RemainingBytes < sizeof(int)) return "STRING COULDNT BE PARSED BY WANSERIALIZER";
         var strlen = ReadInt();
-        // A negative length passes this check and makes GetString throw.
-        if (RemainingBytes < strlen) return "STRING DIDNT END PROPERLY IN WANSERIALIZER";
+        if (strlen < 0 || RemainingBytes < strlen) return "STRING DIDNT END PROPERLY IN WANSERIALIZER";
         var ret = Encoding.UTF8.GetString(saveBuffer.ToArray(), bufferIndex, strlen);
         bufferIndex += strlen;
         return ret;

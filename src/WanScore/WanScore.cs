@@ -38,7 +38,7 @@ namespace WanScore
             return hash;
         }
 
-        public static IEnumerator SendRequestCoroutine(string url, Dictionary<string, string> data, Action<string> doneAction)
+        public static IEnumerator SendRequestCoroutine(string url, Dictionary<string, string> data, Action<string> doneAction, Action errorAction = null)
         {
             var parameters = string.Empty;
             foreach (var kv in data)
@@ -47,13 +47,14 @@ namespace WanScore
                 parameters += Uri.EscapeDataString(kv.Key) + "=" + Uri.EscapeDataString(kv.Value);
             }
             // Parameters travel as a GET query string, so long metadata lengthens the URL.
-            var www = UnityEngine.Networking.UnityWebRequest.Get(url + "?" + parameters);
+            using var www = UnityEngine.Networking.UnityWebRequest.Get(url + "?" + parameters);
             www.chunkedTransfer = false;
             yield return www.SendWebRequest();
-            // On error the callback is never invoked, so callers relying on it stay waiting.
+            // On error errorAction runs in place of doneAction.
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.LogError(www.error);
+                errorAction?.Invoke();
             }
             else
             {
@@ -235,8 +236,7 @@ namespace WanScore
 
         public IEnumerator ReloadScoresCoroutine()
         {
-            // Set before the request; if the request fails it never clears, so the board keeps
-            // showing "Loading".
+            // Set before the request; cleared when it is answered or fails.
             LoadInProgress = true;
             var request = new Dictionary<string, string>
             {
@@ -245,7 +245,7 @@ namespace WanScore
             };
             // Returns the helper's enumerator; nothing is sent until the caller starts it as a
             // coroutine.
-            return WanScoreHelper.SendRequestCoroutine(ScoresURL, request, OnRetrieveScores);
+            return WanScoreHelper.SendRequestCoroutine(ScoresURL, request, OnRetrieveScores, () => LoadInProgress = false);
         }
 
         private void OnRetrieveScores(string input)

@@ -101,7 +101,7 @@ namespace UnityEngine.Networking
     /// <summary>
     /// A real HTTP GET, done before SendWebRequest returns.
     /// </summary>
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         string url;
@@ -135,6 +135,11 @@ namespace UnityEngine.Networking
                 error = e.GetBaseException().Message;
             }
             return new AsyncOperation { isDone = true };
+        }
+
+        // The answer is read whole in SendWebRequest, so nothing is held to release.
+        public void Dispose()
+        {
         }
     }
 

@@ -40,7 +40,7 @@ public class LeaderboardTests
     }
 
     [Fact]
-    public void WrongVerificationIsRefused()
+    public void WrongVerificationIsRefusedAndAFailedLoadEnds()
     {
         var config = ScriptableObject.CreateInstance<WanScoreConfig>();
         Example.Serialize(config, "_url", Play.Url);
@@ -53,6 +53,11 @@ public class LeaderboardTests
 
         Assert.Contains("Error: WanScore: error: verification failed", output);
         Assert.DoesNotContain(config.LastLoadedEntries, entry => entry.Score == 999999);
+
+        // Nothing listens on port 1.
+        Example.Serialize(config, "_url", "http://127.0.0.1:1");
+        Assert.Contains("Error: ", Play.Printed(() => Finish(config.ReloadScoresCoroutine())));
+        Assert.False(config.LoadInProgress);
     }
 
     [Fact]
@@ -73,5 +78,27 @@ public class LeaderboardTests
         Transform replay = Play.Nearest("ReplayGhost", Vector3.zero).transform;
         Play.Until(() => Vector3.Distance(replay.position, new Vector3(0f, 4f, 0f)) < 0.3f, 8f);
         Play.Until(() => Vector3.Distance(replay.position, new Vector3(0f, 8f, 0f)) < 0.3f, 3f);
+
+        // A run recorded at a higher frame rate: (0, 4) is due between two frames here.
+        var fast = new WanSerializer();
+        fast.WriteInt(3);
+        fast.WriteInt(seed);
+        fast.WriteString("Fast");
+        fast.WriteFloat(8f);
+        foreach (var (y, time) in new[] { (0f, 0.51f), (4f, 0.525f), (8f, 3f) })
+        {
+            fast.WriteFloat(0f);
+            fast.WriteFloat(y);
+            fast.WriteFloat(0f);
+            fast.WriteFloat(time);
+        }
+        GameSetup.CurrentReplay = new ReplayData(fast.ToString());
+        Play.Load("Game");
+        replay = Play.Nearest("ReplayGhost", Vector3.zero).transform;
+        for (int frame = 0; frame < 150; frame++)
+        {
+            Player.Frame();
+            Assert.True(replay.position.y > -0.1f);
+        }
     }
 }
