@@ -32,8 +32,7 @@ public class WanSerializer
     {
         try
         {
-            var bytes = System.Convert.FromBase64String(input);
-            return bytes;
+            return System.Convert.FromBase64String(input);
         }
         catch (FormatException)
         {
@@ -43,8 +42,7 @@ public class WanSerializer
 
     private static string Base64Encode(byte[] input)
     {
-        var bytes = System.Convert.ToBase64String(input); ;
-        return bytes;
+        return System.Convert.ToBase64String(input);
     }
 
     public byte[] ByteArray

@@ -16,8 +16,7 @@ namespace WanScore
             var hash = new System.Security.Cryptography.SHA512Managed();
             var hashBytes = hash.ComputeHash(System.Text.Encoding.UTF8.GetBytes(input));
             // Lowercase hex without dashes, 128 characters for the 64-byte digest.
-            var hashString = System.BitConverter.ToString(hashBytes).Replace("-", string.Empty).ToLower();
-            return hashString;
+            return System.BitConverter.ToString(hashBytes).Replace("-", string.Empty).ToLower();
         }
 
         public static string GenerateUniqueId()
@@ -25,8 +24,7 @@ namespace WanScore
             // Tick count plus game time; two players starting at identical values would get the
             // same ID.
             var unique_str = System.Environment.TickCount.ToString() + Time.time.ToString();
-            var id = SHA512(unique_str);
-            return id;
+            return SHA512(unique_str);
         }
 
         public static string VerifyScore(int score, WanScoreConfig config)
@@ -34,8 +32,7 @@ namespace WanScore
             // The server must join these four strings in the same order without separators to
             // match the hash.
             var verifystr = config.SecretKey + config.GameHash + config.UniqueID + score.ToString();
-            var hash = SHA512(verifystr);
-            return hash;
+            return SHA512(verifystr);
         }
 
         public static IEnumerator SendRequestCoroutine(string url, Dictionary<string, string> data, Action<string> doneAction, Action errorAction = null)
@@ -67,8 +64,7 @@ namespace WanScore
             try
             {
                 var bytes = System.Convert.FromBase64String(input);
-                var str = Encoding.UTF8.GetString(bytes);
-                return str;
+                return Encoding.UTF8.GetString(bytes);
             }
             catch (FormatException e)
             {
@@ -82,8 +78,7 @@ namespace WanScore
         public static string Base64Encode(string input)
         {
             var bytes = System.Text.Encoding.UTF8.GetBytes(input);
-            var str = System.Convert.ToBase64String(bytes); ;
-            return str;
+            return System.Convert.ToBase64String(bytes);
         }
 
         static DateTime ParseDateTime( string input ) {
