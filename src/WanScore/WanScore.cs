@@ -149,9 +149,9 @@ namespace WanScore
         /// </summary>
         private string URL { get { return _url.Trim('/', '\\'); } }
 
-        private string SubmitURL { get { return URL + "" + "/submit.php"; } }
+        private string SubmitURL { get { return URL + "/submit.php"; } }
 
-        private string ScoresURL { get { return URL + "" + "/scores.php"; } }
+        private string ScoresURL { get { return URL + "/scores.php"; } }
 
         /// <summary>
         /// Keys are prefixed with gameId so several games can share PlayerPrefs.
