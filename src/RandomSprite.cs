@@ -12,7 +12,7 @@ public class RandomSprite : MonoBehaviour
         spriteRenderer = GetComponent<SpriteRenderer>();
         // Without TrulyRandom the sprite cycles with the count of ends spawned, so all such
         // objects in one chunk match.
-        int i = Mathf.FloorToInt(PresetSpawner.EndsSpawned) % sprites.Length;
+        int i = PresetSpawner.EndsSpawned % sprites.Length;
         if (TrulyRandom) i = Random.Range(0, sprites.Length);
         spriteRenderer.sprite = sprites[i];
     }
